@@ -1,5 +1,4 @@
 using System.Linq;
-using RCAddInRevCloudCS;
 using RootPro.RootProCAD;
 using RootPro.RootProCAD.Command;
 using RootPro.RootProCAD.Geometry;

@@ -25,14 +25,14 @@ internal static class Host
 	}
 
 	/// <summary>
-	/// アドインを開始し、マクロ 雲マーク を実行してオプションを設定する
+	/// アドインを開始し、マクロ 雲マーク を実行してオプションを設定する（ピッチ 10）
 	/// </summary>
-	public static AppAddIn Run( int type , double pitch = 10 , int side = 0 , int group = 1 )
+	public static AppAddIn Run( int type , int side = 0 , int group = 1 )
 	{
 		AppAddIn addIn = Start() ;
 		addIn.CommandManager.RunMacro( "雲マーク" ) ;
 		Item<ListParameterItem>( addIn , "形状" ).SelectedIndex = type ;
-		Item<DoubleParameterItem>( addIn , "ピッチ" ).Value = pitch ;
+		Item<DoubleParameterItem>( addIn , "ピッチ" ).Value = 10 ;
 		Item<ListParameterItem>( addIn , "方向" ).SelectedIndex = side ;
 		Item<ListParameterItem>( addIn , "グループ化" ).SelectedIndex = group ;
 		return addIn ;

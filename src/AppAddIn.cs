@@ -316,6 +316,8 @@ public sealed class AppAddIn : ApplicationEntryPoint
 				return ;
 			}
 		}
+		// A pitch of zero or less gives no bumps, so the source is kept until a positive pitch is given.
+		if ( pitch <= 0 ) return ;
 
 		// 砂時計カーソル
 		System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor ;

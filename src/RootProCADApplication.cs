@@ -179,6 +179,9 @@ namespace RCAddInRevCloudCS
                     return;
                 }
             }
+            // A pitch of zero or less gives no bumps, so the source is kept until a positive pitch is given.
+            if (pitch <= 0)
+                return;
 
             // カーソルを待機表示に変更します
             Cursor.Current = Cursors.WaitCursor;

@@ -144,8 +144,7 @@ public sealed class AppAddIn : ApplicationEntryPoint
 		CommandManager.AddMacroCommand( "雲マーク" , new MacroCommandCallback( MacroCommand ) ) ;
 
 		// コマンドを登録
-		string name = RevCloudCommandName ;
-		Command command = CommandManager.AddCommand( name , "雲マーク" ) ;
+		Command command = CommandManager.AddCommand( RevCloudCommandName , "雲マーク" ) ;
 
 		// パラメータを登録
 		AddParameters( command ) ;
@@ -339,7 +338,6 @@ public sealed class AppAddIn : ApplicationEntryPoint
 		else
 		{	// 点列変形
 			PointListParameterItem pointListParameter = (PointListParameterItem)parameterItem ;
-			int count = pointListParameter.Points.Length ;
 			System.Collections.ArrayList arrayList = new System.Collections.ArrayList() ;
 			arrayList.AddRange( pointListParameter.Points ) ;
 			succeeded = RevCloudPointList( arrayList , deformType , pitch , reverse , group ) ;
@@ -364,11 +362,6 @@ public sealed class AppAddIn : ApplicationEntryPoint
 	/// </summary>
 	private bool RevCloudFromShape( Shape shape , DeformType deformType , double pitch , bool reverse , bool group )
 	{
-		Document document = ActiveDocument ;
-
-		SelectionManager selectionManager = document.SelectionManager ;
-		int count = selectionManager.SelectedShapes.Count ;
-
 		// ★変形のための座標配列を作成する
 		System.Collections.ArrayList arrayList = new System.Collections.ArrayList() ;
 		if ( shape is LineShape )
@@ -428,7 +421,7 @@ public sealed class AppAddIn : ApplicationEntryPoint
 		{	// グループ化
 			// Grouping happens after all segments are built, so the group holds every bump from
 			// every segment.
-			Shape drawGroup = document.CurrentDrawing.Shapes.AddDrawGroup( (Shape[])arrayList.ToArray( typeof(Shape) ) , false ) ;
+			document.CurrentDrawing.Shapes.AddDrawGroup( (Shape[])arrayList.ToArray( typeof(Shape) ) , false ) ;
 		}
 		return true ;
 	}
@@ -525,14 +518,13 @@ public sealed class AppAddIn : ApplicationEntryPoint
 				// Swapping the two arguments when reversing selects the other half, which puts the
 				// bump on the other side.
 				double spanAngle = startAngle + 180 ;
-				Point2d newCenter = center ;
 				if ( reverse )
 				{
-					cloud = drawing.Shapes.AddArc( newCenter , length / 2 , startAngle , spanAngle ) ;
+					cloud = drawing.Shapes.AddArc( center , length / 2 , startAngle , spanAngle ) ;
 				}
 				else
 				{
-					cloud = drawing.Shapes.AddArc( newCenter , length / 2 , spanAngle , startAngle ) ;
+					cloud = drawing.Shapes.AddArc( center , length / 2 , spanAngle , startAngle ) ;
 				}
 			}
 			break;

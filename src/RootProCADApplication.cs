@@ -20,8 +20,7 @@ namespace RCAddInRevCloudCS
         private void RootProCADApplication_Startup(object sender, System.EventArgs e)
         {
             CommandManager.AddMacroCommand("雲マーク", new MacroCommandCallback(MacroCommand));
-            string name = RevCloudCommandName;
-            Command command = CommandManager.AddCommand(name, "雲マーク");
+            Command command = CommandManager.AddCommand(RevCloudCommandName, "雲マーク");
 
             AddParameters(command);
             command.Begin += new CommandBeginEventHandler(command_Begin);
@@ -201,7 +200,6 @@ namespace RCAddInRevCloudCS
             else
             {
                 PointListParameterItem pointListParameter = (PointListParameterItem)shapeOrPointParameter;
-                int pointCnt = pointListParameter.Points.Length;
                 ArrayList points = new ArrayList();
                 points.AddRange(pointListParameter.Points);
                 eraseSource = RevCloudPointList(points, deformType, pitch, reverse, group);
@@ -220,10 +218,6 @@ namespace RCAddInRevCloudCS
 
         private bool RevCloudFromShape(Shape shape, DeformType deformType, double pitch, bool reverse, bool group)
         {
-            Document document = this.ActiveDocument;
-            SelectionManager selection = document.SelectionManager;
-            int shapeCnt = selection.SelectedShapes.Count;
-
             ArrayList points = new ArrayList();
             if (shape is LineShape)
             {
@@ -271,7 +265,7 @@ namespace RCAddInRevCloudCS
             if (group)
             {
                 // The shapes already added to the drawing are gathered into one group.
-                Shape groupShape = document.CurrentDrawing.Shapes.AddDrawGroup((Shape[])drawedShapes.ToArray(typeof(Shape)), false);
+                document.CurrentDrawing.Shapes.AddDrawGroup((Shape[])drawedShapes.ToArray(typeof(Shape)), false);
             }
             return true;
         }
@@ -350,13 +344,12 @@ namespace RCAddInRevCloudCS
                 case DeformType.Arc:
                     double start = angle;
                     double end = start + 180;
-                    Point2d c = p0;
                     // Swapping the start and end angles chooses which half of the circle is drawn,
                     // and so which side the half-circle bulges to.
                     if (reverse)
-                        shape = drawing.Shapes.AddArc(c, dist / 2, start, end);
+                        shape = drawing.Shapes.AddArc(p0, dist / 2, start, end);
                     else
-                        shape = drawing.Shapes.AddArc(c, dist / 2, end, start);
+                        shape = drawing.Shapes.AddArc(p0, dist / 2, end, start);
                     break;
                 case DeformType.BSplineWave:
                     // The quarter points are pushed to opposite sides, so the curve makes an

@@ -1,7 +1,7 @@
 // A stand-in for the host CAD program's add-in API (RootPro.RootProCAD): the entry base class, the
 // document, the drawing and its shapes, with the members the add-in calls and the host's side of them
-// (start, shut down, draw a line, read back the shapes). It is not the host's own code; undo and
-// selection are plain.
+// (start, shut down, draw a line, read back the shapes). It is not the host's own code; undo is
+// plain.
 using System;
 using System.Collections.Generic;
 using RootPro.RootProCAD.Command;
@@ -86,11 +86,6 @@ public class Document
 	public UndoManager UndoManager { get ; } = new UndoManager() ;
 
 	/// <summary>
-	/// 選択マネージャ
-	/// </summary>
-	public SelectionManager SelectionManager { get ; } = new SelectionManager() ;
-
-	/// <summary>
 	/// 現在の図面
 	/// </summary>
 	public Drawing CurrentDrawing { get ; } = new Drawing() ;
@@ -118,21 +113,6 @@ public class UndoManager
 	public void EndUndoUnit()
 	{
 	}
-
-	#endregion
-}
-
-/// <summary>
-/// 選択マネージャ（選択は持たない）
-/// </summary>
-public class SelectionManager
-{
-	#region プロパティ
-
-	/// <summary>
-	/// 選択されている図形
-	/// </summary>
-	public List<Shape> SelectedShapes { get ; } = new List<Shape>() ;
 
 	#endregion
 }

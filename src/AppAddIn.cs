@@ -185,11 +185,11 @@ public sealed class AppAddIn : ApplicationEntryPoint
 	{
 		// 変形の種類
 		command.ParameterGroups.Add( ParameterItemType.List , (int)ParameterID.DeformTypeParameterID , "形状" ) ;
-		ListParameterItem listParameter1 = (ListParameterItem)command.GetParameterItemByID( (int)ParameterID.DeformTypeParameterID ) ;
-		listParameter1.Description = "雲マークの形状を設定します" ;
-		listParameter1.Items = new string[] { "三角形" , "半円" , "Bスプライン（山）" , "Bスプライン（波）" } ;
+		ListParameterItem listParameter = (ListParameterItem)command.GetParameterItemByID( (int)ParameterID.DeformTypeParameterID ) ;
+		listParameter.Description = "雲マークの形状を設定します" ;
+		listParameter.Items = new string[] { "三角形" , "半円" , "Bスプライン（山）" , "Bスプライン（波）" } ;
 		// The default shape is the single-bump B-spline.
-		listParameter1.SelectedIndex = (int)DeformType.BSpline ;
+		listParameter.SelectedIndex = (int)DeformType.BSpline ;
 
 		// ピッチ
 		command.ParameterGroups.Add( ParameterItemType.Double , (int)ParameterID.PitchParameterID , "ピッチ" ) ;
@@ -201,17 +201,17 @@ public sealed class AppAddIn : ApplicationEntryPoint
 
 		// 変形の方向
 		command.ParameterGroups.Add( ParameterItemType.List , (int)ParameterID.ReverseParameterID , "方向" ) ;
-		listParameter1 = (ListParameterItem)command.GetParameterItemByID( (int)ParameterID.ReverseParameterID ) ;
-		listParameter1.Description = "雲マークの方向を設定します" ;
-		listParameter1.Items = new string[] { "右側" , "左側" } ;
-		listParameter1.SelectedIndex = 0 ;
+		listParameter = (ListParameterItem)command.GetParameterItemByID( (int)ParameterID.ReverseParameterID ) ;
+		listParameter.Description = "雲マークの方向を設定します" ;
+		listParameter.Items = new string[] { "右側" , "左側" } ;
+		listParameter.SelectedIndex = 0 ;
 
 		// 変形後の図形をグループ化するか？
 		command.ParameterGroups.Add( ParameterItemType.List , (int)ParameterID.GroupParameterID , "グループ化" ) ;
-		listParameter1 = (ListParameterItem)command.GetParameterItemByID( (int)ParameterID.GroupParameterID ) ;
-		listParameter1.Description = "変形後の図形をグループ化するか？" ;
-		listParameter1.Items = new string[] { "する" , "しない" } ;
-		listParameter1.SelectedIndex = 0 ;
+		listParameter = (ListParameterItem)command.GetParameterItemByID( (int)ParameterID.GroupParameterID ) ;
+		listParameter.Description = "変形後の図形をグループ化するか？" ;
+		listParameter.Items = new string[] { "する" , "しない" } ;
+		listParameter.SelectedIndex = 0 ;
 
 		// 対象図形
 		CommandParameterGroup targetGroup = command.ParameterGroups.Add( ParameterItemType.Shape , (int)ParameterID.ShapeParameterID , "図形" ) ;
@@ -271,30 +271,30 @@ public sealed class AppAddIn : ApplicationEntryPoint
 	{
 		Command command = (Command)sender ;
 
-		ListParameterItem listParameter1 = (ListParameterItem)command.GetParameterItemByID( (int)ParameterID.DeformTypeParameterID ) ;
+		ListParameterItem listParameter = (ListParameterItem)command.GetParameterItemByID( (int)ParameterID.DeformTypeParameterID ) ;
 		// If any parameter is still empty, nothing is previewed or created yet.
-		if ( listParameter1.IsEmpty ) return ;
-		DeformType deformType = (DeformType)listParameter1.SelectedIndex ;
+		if ( listParameter.IsEmpty ) return ;
+		DeformType deformType = (DeformType)listParameter.SelectedIndex ;
 
 		DoubleParameterItem doubleParameter = (DoubleParameterItem)command.GetParameterItemByID( (int)ParameterID.PitchParameterID ) ;
 		if ( doubleParameter.IsEmpty ) return ;
 		double pitch = doubleParameter.Value ;
 
-		listParameter1 = (ListParameterItem)command.GetParameterItemByID( (int)ParameterID.ReverseParameterID ) ;
-		if ( listParameter1.IsEmpty ) return ;
+		listParameter = (ListParameterItem)command.GetParameterItemByID( (int)ParameterID.ReverseParameterID ) ;
+		if ( listParameter.IsEmpty ) return ;
 		// Index 0 is "右側" (right side), so any other index means left.
-		bool reverse = ( listParameter1.SelectedIndex != 0 ) ;
+		bool reverse = ( listParameter.SelectedIndex != 0 ) ;
 
-		listParameter1 = (ListParameterItem)command.GetParameterItemByID( (int)ParameterID.GroupParameterID ) ;
-		if ( listParameter1.IsEmpty ) return ;
+		listParameter = (ListParameterItem)command.GetParameterItemByID( (int)ParameterID.GroupParameterID ) ;
+		if ( listParameter.IsEmpty ) return ;
 		// Index 0 is "する" (yes), so only that choice groups the result.
-		bool group = ( listParameter1.SelectedIndex == 0 ) ;
+		bool group = ( listParameter.SelectedIndex == 0 ) ;
 
 		// プレビュー
 		Shape target = null ;
-		CommandParameterGroup group1 = command.ParameterGroups[ (int)ParameterGroupID.TargetGroupID ] ;
+		CommandParameterGroup targetGroup = command.ParameterGroups[ (int)ParameterGroupID.TargetGroupID ] ;
 		// CurrentIndex tells whether the user is picking a shape or clicking points.
-		ParameterItem parameterItem = group1.Items[ group1.CurrentIndex ] ;
+		ParameterItem parameterItem = targetGroup.Items[ targetGroup.CurrentIndex ] ;
 		if ( parameterItem is ShapeParameterItem )
 		{	// 図形選択パラメータ
 			ShapeParameterItem shapeParameter = (ShapeParameterItem)parameterItem ;
@@ -517,14 +517,14 @@ public sealed class AppAddIn : ApplicationEntryPoint
 				// The second angle is 180° past the first, making a half circle on the chord.
 				// Swapping the two arguments when reversing selects the other half, which puts the
 				// bump on the other side.
-				double spanAngle = startAngle + 180 ;
+				double endAngle = startAngle + 180 ;
 				if ( reverse )
 				{
-					cloud = drawing.Shapes.AddArc( center , length / 2 , startAngle , spanAngle ) ;
+					cloud = drawing.Shapes.AddArc( center , length / 2 , startAngle , endAngle ) ;
 				}
 				else
 				{
-					cloud = drawing.Shapes.AddArc( center , length / 2 , spanAngle , startAngle ) ;
+					cloud = drawing.Shapes.AddArc( center , length / 2 , endAngle , startAngle ) ;
 				}
 			}
 			break;
@@ -582,10 +582,10 @@ public sealed class AppAddIn : ApplicationEntryPoint
 	/// </summary>
 	private double GetAngle( Point2d point1 , Point2d point2 )
 	{
-		double X = point2.X - point1.X ;
-		double Y = point2.Y - point1.Y ;
+		double dx = point2.X - point1.X ;
+		double dy = point2.Y - point1.Y ;
 		// Atan2 handles vertical segments and gives a result from -180° to 180° after conversion.
-		double rdn = Math.Atan2( Y , X ) ;
+		double rdn = Math.Atan2( dy , dx ) ;
 		return rdn * 180 / Math.PI ;
 	}
 

@@ -80,8 +80,8 @@ namespace RCAddInRevCloudCS
             shapeParameter.ShapeTypeFilter = ShapeTypeFilters.LineShapeFilter | ShapeTypeFilters.PolylineShapeFilter;
             shapeParameter.Description = "線分、又は連続線を指定します。";
 
-            PointListParameterItem pontListParameter = (PointListParameterItem)group.Items.Add(ParameterItemType.PointListParameterItem, (int)ParameterID.PointListParameterID, "点列");
-            pontListParameter.Description = "点列を指定します。";
+            PointListParameterItem pointListParameter = (PointListParameterItem)group.Items.Add(ParameterItemType.PointListParameterItem, (int)ParameterID.PointListParameterID, "点列");
+            pointListParameter.Description = "点列を指定します。";
         }
 
         private void MacroCommand()
@@ -192,19 +192,19 @@ namespace RCAddInRevCloudCS
             // Everything from here to EndUndoUnit, the removed source line and every bump, is
             // undone as one step.
             document.UndoManager.BeginUndoUnit();
-            bool eraseSource = false;
+            bool succeeded = false;
             if (shapeOrPointParameter is ShapeParameterItem)
             {
-                eraseSource = RevCloudFromShape(shape, deformType, pitch, reverse, group);
+                succeeded = RevCloudFromShape(shape, deformType, pitch, reverse, group);
             }
             else
             {
                 PointListParameterItem pointListParameter = (PointListParameterItem)shapeOrPointParameter;
                 ArrayList points = new ArrayList();
                 points.AddRange(pointListParameter.Points);
-                eraseSource = RevCloudPointList(points, deformType, pitch, reverse, group);
+                succeeded = RevCloudPointList(points, deformType, pitch, reverse, group);
             }
-            if (eraseSource)
+            if (succeeded)
             {
                 // Detach this handler while the parameter is cleared, so that SetEmpty cannot call
                 // back into this method and run the cloud generation again. It is reattached
@@ -231,22 +231,22 @@ namespace RCAddInRevCloudCS
                 points.AddRange(polyline.Points);
             }
 
-            bool eraseSource = false;
+            bool succeeded = false;
             if (points.Count >= 2)
             {
                 // The source line or polyline is removed inside the same undo unit as the new
                 // shapes, so undo restores it together with removing the cloud.
                 shape.Drawing.Shapes.Remove(shape);
-                eraseSource = RevCloudPointList(points, deformType, pitch, reverse, group);
+                succeeded = RevCloudPointList(points, deformType, pitch, reverse, group);
             }
-            return eraseSource;
+            return succeeded;
         }
 
         private bool RevCloudPointList(ArrayList points, DeformType deformType, double pitch, bool reverse, bool group)
         {
             Document document = this.ActiveDocument;
 
-            ArrayList drawedShapes = new ArrayList();
+            ArrayList drawnShapes = new ArrayList();
             int pointCnt = points.Count;
             // Each pair of neighbouring points becomes one segment, so n points give n-1 rows of
             // bumps.
@@ -259,13 +259,13 @@ namespace RCAddInRevCloudCS
                 Shape[] shapes = CreateDeformShape(p1, p2, deformType, pitch, reverse);
                 if (shapes != null)
                 {
-                    drawedShapes.AddRange(shapes);
+                    drawnShapes.AddRange(shapes);
                 }
             }
             if (group)
             {
                 // The shapes already added to the drawing are gathered into one group.
-                document.CurrentDrawing.Shapes.AddDrawGroup((Shape[])drawedShapes.ToArray(typeof(Shape)), false);
+                document.CurrentDrawing.Shapes.AddDrawGroup((Shape[])drawnShapes.ToArray(typeof(Shape)), false);
             }
             return true;
         }

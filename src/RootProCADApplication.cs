@@ -53,8 +53,8 @@ namespace RCAddInRevCloudCS
 						"半円",
 						"Bスプライン（山）",
 						"Bスプライン（波）" };
-            // Index 2 selects the single-bump B-spline as the default shape.
-            parameter.SelectedIndex = 2;
+            // The default shape is the single-bump B-spline.
+            parameter.SelectedIndex = (int)DeformType.BSpline;
 
             command.ParameterGroups.Add(ParameterItemType.DoubleParameterItem, 1, "ピッチ");
             DoubleParameterItem dblParameter = (DoubleParameterItem)command.GetParameterItemByID(1);
